@@ -1,0 +1,69 @@
+using System.Diagnostics;
+using System.Management;
+
+namespace Gallevio.Base.Util
+{
+    /// <summary>
+    /// 关于进程相关的帮助函数
+    /// </summary>
+    public class ProcessHelper
+    {
+        /// <summary>
+        /// 结束所有同名的进程，它们的权限必须为当前账号权限，否则无法结束
+        /// </summary>
+        /// <param name="processName">进程名称，不带有 ".exe" 后缀名</param>
+        public static void KillAllProcess(string processName)
+        {
+            Process[] processes = Process.GetProcessesByName(processName);
+            // The owner name of the current process is the reference. Only processes whose owner
+            // name matches it are killed.
+            string userName = GetUserByProcessID(Process.GetCurrentProcess().Id);
+            for (int i = 0; i < processes.Length; i++)
+            {
+                // A process whose owner lookup throws is reported as "SYSTEM". It is killed only
+                // if the current process also resolves to that name.
+                if (GetUserByProcessID(processes[i].Id) == userName)
+                {
+                    // Kill throws if the process has already exited between listing and killing,
+                    // which stops the loop.
+                    processes[i].Kill();
+                }
+            }
+        }
+
+        /// <summary>
+        /// 通过进程id，获取线程所在的用户名称，如果获取不到，则返回 “SYSTEM”
+        /// </summary>
+        /// <param name="processID"></param>
+        /// <returns></returns>
+        public static string GetUserByProcessID(int processID)
+        {
+            SelectQuery query = new SelectQuery("SELECT * FROM Win32_Process WHERE processID=" + processID.ToString());
+
+            ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
+            string userName = string.Empty;
+            try
+            {
+                foreach (ManagementObject disk in searcher.Get())
+                {
+                    ManagementBaseObject inPar = null;
+                    ManagementBaseObject outPar = null;
+
+                    inPar = disk.GetMethodParameters("GetOwner");
+                    outPar = disk.InvokeMethod("GetOwner", inPar, null);
+
+                    // Only the first matching WMI object is used.
+                    userName = outPar["User"].ToString();
+                    break;
+                }
+            }
+            catch
+            {
+                userName = "SYSTEM";
+            }
+
+            // If no process matches the ID, the result is an empty string, not "SYSTEM".
+            return userName;
+        }
+    }
+}
