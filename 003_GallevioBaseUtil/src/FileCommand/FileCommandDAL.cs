@@ -34,6 +34,7 @@ namespace Gallevio.Base.Util.FileCommand
                 model = (bf.Deserialize(stream)) as FileCommandMOD;
                 if (model != null)
                 {
+                    model.UnZip();
                     // Inserting at index 0 returns the records newest first.
                     modList.Insert(0, model);
                 }

@@ -11,6 +11,7 @@ namespace Gallevio.Base.Util.FileCommand
             this.FileName = FileName;
             this.DestFileName = DestFileName;
             this.IsOverWrite = IsOverWrite;
+            Init();
         }
 
         /// <summary>

@@ -14,6 +14,7 @@ namespace Gallevio.Base.Util.FileCommand
         {
             this.FileName = FileName;
             this.DestFileName = DestFileName;
+            Init();
         }
 
         public override void Excute()

@@ -270,15 +270,17 @@ namespace Gallevio.Base.Util.KeyWord
             StringBuilder SBResult = new StringBuilder(Content.Length);
             for (int i = 0; i < mods.Length; i++)
             {
-                // splitIndex equals MaxIndex of chunk i, so the overshoot is how far chunk i's
-                // output ran past its range.
-                int splitIndex = Content.Length * (i + 1) / mods.Length;
-                if (mods[i].SbResult.Length > splitIndex)
+                // The overshoot is how far chunk i's output ran past its own range [MinIndex,
+                // MaxIndex); MinIndex moves up when the previous chunk's overshoot was trimmed.
+                int rangeLength = mods[i].MaxIndex - mods[i].MinIndex;
+                if (mods[i].SbResult.Length > rangeLength)
                 {
                     // Drops the same number of leading characters from the next chunk so the
                     // overlap appears once; this assumes output length tracks input length, which
                     // holds when masking since each match writes value.Length chars.
-                    mods[i + 1].SbResult.Remove(0, mods[i].SbResult.Length - splitIndex);
+                    int overshoot = mods[i].SbResult.Length - rangeLength;
+                    mods[i + 1].SbResult.Remove(0, overshoot);
+                    mods[i + 1].MinIndex += overshoot;
                 }
 
                 SBResult.Append(mods[i].SbResult.ToString());
