@@ -61,7 +61,7 @@ namespace Gallevio.Base.Util
             string strHex = "";
             foreach (byte b in buff)
             {
-                strHex += b.ToString("X");
+                strHex += b.ToString("X2");
             }
             return strHex;
         }
