@@ -13,7 +13,7 @@ namespace Gallevio.Base.Util
             uint cbSize,
             [MarshalAs(UnmanagedType.LPStr)] string pwzMimeProposed,
             uint dwMimeFlags,
-            out uint ppwzMimeOut,
+            out IntPtr ppwzMimeOut,
             uint dwReserverd
         );
 
@@ -92,11 +92,10 @@ namespace Gallevio.Base.Util
             }
             try
             {
-                uint mimetype;
+                System.IntPtr mimeTypePtr;
                 // The returned string is allocated by the COM task allocator, so it is freed with
                 // FreeCoTaskMem after copying.
-                FindMimeFromData(0, null, buffer, 256, null, 0, out mimetype, 0);
-                System.IntPtr mimeTypePtr = new IntPtr(mimetype);
+                FindMimeFromData(0, null, buffer, 256, null, 0, out mimeTypePtr, 0);
                 string mime = Marshal.PtrToStringUni(mimeTypePtr);
                 Marshal.FreeCoTaskMem(mimeTypePtr);
                 return mime;
