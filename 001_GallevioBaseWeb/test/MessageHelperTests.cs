@@ -36,12 +36,12 @@ public class MessageHelperTests
     [Theory]
     [InlineData("13800000000", null)]
     [InlineData("13800000000,1380000", typeof(ArgumentException))]
-    public void AsyncSend_ReportsResultsOrError(string numbers, Type error)
+    public async Task AsyncSend_ReportsResultsOrError(string numbers, Type error)
     {
         var done = new TaskCompletionSource<AsyncSendCompletedEventArgs>();
         MessageHelper.AsyncSend(numbers, text, null, e => done.SetResult(e), "caller");
-        Assert.True(done.Task.Wait(60000));
-        var args = done.Task.Result;
+        Assert.Same(done.Task, await Task.WhenAny(done.Task, Task.Delay(60000)));
+        var args = await done.Task;
         Assert.Equal("caller", args.UserState);
         Assert.Equal(error, args.Error?.GetType());
         Assert.Equal(error == null, args.Results?.Single().IsSuccess == true);
