@@ -38,6 +38,16 @@ namespace Gallevio.Base.Util.Example
             IniHelper ini = new IniHelper(Path.Combine(dir, "settings.ini"));
             ini.Write("Server", "Port", "8080");
             Console.WriteLine("ini Server.Port = " + ini.Read("Server", "Port"));
+
+            // 给出 FTP 目录地址时列出其内容和文件大小
+            if (args.Length > 0)
+            {
+                foreach (FTPDetailMOD detail in FTPHelper.GetDetailList(args[0], Encoding.UTF8))
+                {
+                    Console.WriteLine("ftp: " + detail.Name + (detail.IsDirectory ? " <DIR>"
+                        : " " + FTPHelper.GetFileSize(args[0] + "/" + detail.Name) + " bytes, " + detail.LastModified));
+                }
+            }
         }
     }
 }
