@@ -42,7 +42,8 @@ namespace Gallevio.Base.Util
                 }
                 else
                 {
-                    returnSTring = theString.Substring(0, j);
+                    // A missing character leaves j at -1, before the string: nothing is left of it.
+                    returnSTring = theString.Substring(0, System.Math.Max(j, 0));
                 }
             }
             else
@@ -57,7 +58,9 @@ namespace Gallevio.Base.Util
 
                 if (returnPart == "R")
                 {
-                    returnSTring = theString.Substring(j + 1);
+                    // A missing character leaves j at the length, after the string: nothing is right
+                    // of it.
+                    returnSTring = theString.Substring(System.Math.Min(j + 1, i));
                 }
                 else
                 {

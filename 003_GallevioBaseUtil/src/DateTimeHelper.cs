@@ -28,8 +28,10 @@ namespace Gallevio.Base.Util
             newYearsday += new TimeSpan((nNumWeek - 1) * 7, 0, 0, 0);
 
             //求该日所在周的周一是哪一天
-            dtWeekStart = newYearsday.AddDays(-(int)newYearsday.DayOfWeek + 1);
-            dtWeekeEnd = newYearsday.AddDays(6 - (int)newYearsday.DayOfWeek + 1);
+            // Days since Monday: DayOfWeek counts Sunday as 0, so it is moved to the end as 6.
+            int daysFromMonday = ((int)newYearsday.DayOfWeek + 6) % 7;
+            dtWeekStart = newYearsday.AddDays(-daysFromMonday);
+            dtWeekeEnd = newYearsday.AddDays(6 - daysFromMonday);
         }
 
         /// <summary>

@@ -39,6 +39,11 @@ namespace Gallevio.Base.Util
 
                         //获取文件详细信息
                         string line = sr.ReadLine();
+                        // A blank line or a summary line such as "total 12" names no file.
+                        if (line.Trim().Length == 0 || line.StartsWith("total "))
+                        {
+                            continue;
+                        }
                         //判断首字符是不是数字，如果第一个字符是数字为windows样式，否则为unix样式文件
                         if (char.IsNumber(line[0]))//windows样式
                         {
@@ -127,19 +132,26 @@ namespace Gallevio.Base.Util
             }
             //等待所有线程执行完成
             bool finished = false;
-            // Spins until every file has LastModified set. If a worker throws, its file stays null
-            // and this loop never ends.
+            // Spins until every file has LastModified set or its worker has failed.
             while (!finished)
             {
                 finished = true;
                 foreach (FTPDetailMOD item in detailList)
                 {
                     FTPDetailMOD detail = item;
-                    if (!detail.IsDirectory && detail.LastModified == null)
+                    if (!detail.IsDirectory && detail.LastModified == null && detail.error == null)
                     {
                         finished = false;
                         break;
                     }
+                }
+            }
+            // A failed timestamp request fails the listing, as a failed list request does.
+            foreach (FTPDetailMOD item in detailList)
+            {
+                if (item.error != null)
+                {
+                    throw item.error;
                 }
             }
 
@@ -208,8 +220,8 @@ namespace Gallevio.Base.Util
 
         private static void Connect(string serverPath, string userName, string password)
         {
-            serverPath = serverPath.Trim().Replace(@"\", @"/").ToLower();
-            if (!serverPath.StartsWith("ftp://"))
+            serverPath = serverPath.Trim().Replace(@"\", @"/");
+            if (!serverPath.StartsWith("ftp://", StringComparison.OrdinalIgnoreCase))
             {
                 serverPath = "ftp://" + serverPath;
             }
@@ -220,21 +232,28 @@ namespace Gallevio.Base.Util
         }
 
         /// <summary>
-        /// Worker for GetDetailList; setting LastModified last is what tells the waiting loop this
-        /// file is done.
+        /// Worker for GetDetailList; setting LastModified last, or error when the request fails, is
+        /// what tells the waiting loop this file is done.
         /// </summary>
         private static void GetLastModified(object obj)
         {
             FTPDetailMOD detail = obj as FTPDetailMOD;
-            Connect(detail.ServerPath + "/" + detail.Name, detail.userName, detail.password);
-            fwr.Method = WebRequestMethods.Ftp.GetDateTimestamp;
-            DateTime modifiedDate;
-            using (FtpWebResponse wr = (FtpWebResponse)fwr.GetResponse())
+            try
             {
-                modifiedDate = wr.LastModified;
-                wr.Close();
+                Connect(detail.ServerPath + "/" + detail.Name, detail.userName, detail.password);
+                fwr.Method = WebRequestMethods.Ftp.GetDateTimestamp;
+                DateTime modifiedDate;
+                using (FtpWebResponse wr = (FtpWebResponse)fwr.GetResponse())
+                {
+                    modifiedDate = wr.LastModified;
+                    wr.Close();
+                }
+                detail.LastModified = modifiedDate;
             }
-            detail.LastModified = modifiedDate;
+            catch (Exception ex)
+            {
+                detail.error = ex;
+            }
         }
     }
 
@@ -244,6 +263,7 @@ namespace Gallevio.Base.Util
         internal string ServerPath;
         internal string userName;
         internal string password;
+        internal Exception error;
 
         private string _name;
         public string Name//文件或文件夹名

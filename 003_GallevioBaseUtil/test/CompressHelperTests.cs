@@ -72,6 +72,24 @@ namespace Gallevio.Base.Util.Tests
         }
 
         [Fact]
+        public void EntriesWithoutFolderEntries_UnzipToFolderAndToBytes()
+        {
+            var ms = new MemoryStream();
+            using (var z = new ZipOutputStream(ms) { IsStreamOwner = false })
+            {
+                foreach (string name in new[] { "sub/a.txt", "sub/b.txt" })
+                {
+                    z.PutNextEntry(new ZipEntry(name));
+                    z.Write(Encoding.UTF8.GetBytes(name), 0, name.Length);
+                }
+            }
+            CompressHelper.UnZip(P("out"), ms.ToArray());
+            Assert.Equal("sub/b.txt", File.ReadAllText(P("out", "sub", "b.txt")));
+            CompressHelper.UnZip(out byte[] all, ms.ToArray());
+            Assert.Equal("sub/a.txtsub/b.txt", Encoding.UTF8.GetString(all));
+        }
+
+        [Fact]
         public void MissingSourceGivesFalse()
         {
             Assert.False(CompressHelper.Zip(P("none"), out byte[] zip));

@@ -4,6 +4,8 @@ using System.Data.OracleClient;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using Gallevio.Base.Util.DBCommand;
 using Xunit;
 
@@ -58,6 +60,27 @@ namespace Gallevio.Base.Util.Tests
             Assert.Equal(new[] { typeof(SqlCommandMOD), typeof(OracleCommandMOD) }, bll.Deserialize(ms).Select(m => m.GetType()));
             Assert.ThrowsAny<Exception>(() => bll.Serialize(Sql()));
             Assert.ThrowsAny<Exception>(() => bll.Deserialize());
+        }
+
+        [Serializable]
+        public class NotACommand
+        {
+            public string Text = "not a command";
+        }
+
+        [Fact]
+        public void NewStoreIsEmpty_OtherTypesRefused()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "dbc" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                Assert.Empty(new DBCommandBLL(file).Deserialize());
+                var ms = new MemoryStream();
+                new BinaryFormatter().Serialize(ms, new NotACommand());
+                ms.Position = 0;
+                Assert.Throws<SerializationException>(() => new DBCommandBLL().Deserialize(ms));
+            }
+            finally { File.Delete(file); }
         }
 
         [Fact]

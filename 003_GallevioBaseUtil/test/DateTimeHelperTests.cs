@@ -13,6 +13,9 @@ namespace Gallevio.Base.Util.Tests
             DateTimeHelper.GetWeek(2025, 3, out start, out end);
             Assert.Equal(new DateTime(2025, 1, 13), start);
             Assert.Equal(new DateTime(2025, 1, 19), end);
+            DateTimeHelper.GetWeek(2023, 1, out start, out end);
+            Assert.Equal(new DateTime(2022, 12, 26), start);
+            Assert.Equal(new DateTime(2023, 1, 1), end);
             Assert.Throws<ArgumentException>(() => DateTimeHelper.GetWeek(2025, 0, out start, out end));
         }
 

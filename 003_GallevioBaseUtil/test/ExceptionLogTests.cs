@@ -28,6 +28,7 @@ namespace Gallevio.Base.Util.Tests
             Assert.Equal(new[] { "Second", "First" }, new[] { list[0].ExceptionType, list[1].ExceptionType });
             var one = bll.GetModel(list[1].Guid, y, m);
             Assert.Equal(Log("First"), one);
+            Assert.Single(new HashSet<ExceptionLogMOD> { Log("First"), one });
             Assert.Equal("http://127.0.0.1/x", one.RequestURL);
             Assert.True(one.IsAuthenticated);
             Assert.True((DateTime.Now - one.Date).TotalMinutes < 1);

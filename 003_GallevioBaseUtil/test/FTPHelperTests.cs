@@ -57,4 +57,20 @@ public class FTPHelperTests : IDisposable
         Assert.Equal("hello world", File.ReadAllText(Path.Combine(served, "pub", "c.txt")));
         Assert.Throws<WebException>(() => FTPHelper.GetFileSize(Server + "/a.txt"));
     }
+
+    [Fact]
+    public void UpperCaseNamesServed_FailedTimestampFailsListing()
+    {
+        Directory.CreateDirectory(Path.Combine(served, "Up"));
+        File.WriteAllText(Path.Combine(served, "Up", "Big.TXT"), "12345");
+        FTPDetailMOD item = Assert.Single(FTPHelper.GetDetailList("127.0.0.1:2121/Up", Encoding.UTF8));
+        Assert.Equal("Big.TXT", item.Name);
+        Assert.NotNull(item.LastModified);
+        Assert.Equal(5, FTPHelper.GetFileSize("127.0.0.1:2121/Up/Big.TXT"));
+
+        // A link to nothing is listed, but the server has no time for it.
+        Directory.CreateDirectory(Path.Combine(served, "broken"));
+        Process.Start(new ProcessStartInfo("ln", "-s nowhere " + Path.Combine(served, "broken", "gone")) { UseShellExecute = false }).WaitForExit();
+        Assert.Throws<WebException>(() => FTPHelper.GetDetailList("127.0.0.1:2121/broken", Encoding.UTF8));
+    }
 }

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using Gallevio.Base.Util.FileCommand;
 using Xunit;
 
@@ -43,6 +45,17 @@ namespace Gallevio.Base.Util.Tests
             Assert.Equal("beta", File.ReadAllText(b + ".moved"));
             Assert.False(File.Exists(b));
             Assert.False(File.Exists(a));
+        }
+
+        [Fact]
+        public void EmptyStreamHoldsNoCommands_OtherTypesRefused()
+        {
+            FileCommandBLL bll = new FileCommandBLL();
+            Assert.Empty(bll.Deserialize(new MemoryStream()));
+            MemoryStream stream = new MemoryStream();
+            new BinaryFormatter().Serialize(stream, new DBCommandTests.NotACommand());
+            stream.Position = 0;
+            Assert.Throws<SerializationException>(() => bll.Deserialize(stream));
         }
 
         [Fact]

@@ -44,6 +44,15 @@ namespace Gallevio.Base.Util.Tests
         }
 
         [Fact]
+        public void CustomString_MissingCharacterGivesWholeOrEmptyPart()
+        {
+            Assert.Equal("abc", CustomString.SplitString("abc", '.', "R", "R"));
+            Assert.Equal("", CustomString.SplitString("abc", '.', "R", "L"));
+            Assert.Equal("abc", CustomString.SplitString("abc", '.', "L", "L"));
+            Assert.Equal("", CustomString.SplitString("abc", '.', "L", "R"));
+        }
+
+        [Fact]
         public void CustomString_DefaultGivesTheExtension()
         {
             Assert.Equal("txt", CustomString.SplitString("dir.x/file.txt", '.'));

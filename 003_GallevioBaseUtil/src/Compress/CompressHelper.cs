@@ -639,6 +639,7 @@ namespace Gallevio.Base.Util.Compress
             ZipInputStream zipStream = null;
             ZipEntry entry = null;
             sourceData = null;
+            MemoryStream output = new MemoryStream();
 
             try
             {
@@ -648,10 +649,10 @@ namespace Gallevio.Base.Util.Compress
                 {
                     if (entry.Name != string.Empty)
                     {
-                        // Each named entry replaces sourceData, so only the last entry is
-                        // returned; a single Read call may return fewer bytes than asked.
-                        sourceData = new byte[zipStream.Length];
-                        zipStream.Read(sourceData, 0, sourceData.Length);
+                        // Each named entry is read to its end, stored size or not, and appended
+                        // after the entries before it.
+                        zipStream.CopyTo(output);
+                        sourceData = output.ToArray();
                     }
                 }
             }
@@ -712,6 +713,8 @@ namespace Gallevio.Base.Util.Compress
                         }
                         else
                         {
+                            // An archive need not hold an entry for each folder of its files.
+                            Directory.CreateDirectory(Path.GetDirectoryName(pathName));
                             stream = File.Create(pathName);
                             // Copies in 2048-byte blocks until Read returns 0, at the end of the
                             // entry.

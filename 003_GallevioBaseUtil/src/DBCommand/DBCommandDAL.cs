@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
@@ -12,9 +13,10 @@ namespace Gallevio.Base.Util.DBCommand
     {
         /// <summary>
         /// One lock object per file path, shared across instances so every instance using the same
-        /// path takes the same lock.
+        /// path takes the same lock; the concurrent dictionary hands out one object a path even when
+        /// instances are made on several threads at once.
         /// </summary>
-        static Dictionary<string, object> locker = new Dictionary<string, object>();
+        static ConcurrentDictionary<string, object> locker = new ConcurrentDictionary<string, object>();
         private string filePath;
 
         /// <summary>
@@ -23,12 +25,7 @@ namespace Gallevio.Base.Util.DBCommand
         /// <param name="FilePath"></param>
         public DBCommandDAL(string FilePath)
         {
-            // The check and the insert are not under any lock.
-            if (!locker.Keys.Contains(FilePath))
-            {
-                locker[FilePath] = new object();
-            }
-            lock (locker[FilePath])
+            lock (locker.GetOrAdd(FilePath, new object()))
             {
                 filePath = FilePath;
                 // An empty file is created up front so the read constructor does not fail on a
@@ -105,9 +102,16 @@ namespace Gallevio.Base.Util.DBCommand
         {
             //依次读取序列化文件流
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new CommandBinder(typeof(DBCommandMOD));
             IList<DBCommandMOD> modList = new List<DBCommandMOD>();
             DBCommandMOD model=null;
-            // Records are read until the stream ends or one is not a DBCommandMOD.
+            // An empty store, such as the file the constructor just created, holds no records.
+            if (stream.Position == stream.Length)
+            {
+                return modList;
+            }
+            // Records are read until the stream ends or one is not a DBCommandMOD; a type other than
+            // the command models and their values is refused by the binder.
             do
             {
                 model = (bf.Deserialize(stream)) as DBCommandMOD;

@@ -26,9 +26,16 @@ namespace Gallevio.Base.Util.FileCommand
         public IList<FileCommandMOD> Deserialize(Stream stream)
         {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new DBCommand.CommandBinder(typeof(FileCommandMOD));
             IList<FileCommandMOD> modList = new List<FileCommandMOD>();
             FileCommandMOD model = null;
-            // Reads records until the end of the stream or a record that is not a FileCommandMOD.
+            // An empty stream, or one already at its end, holds no records.
+            if (stream.Position == stream.Length)
+            {
+                return modList;
+            }
+            // Reads records until the end of the stream or a record that is not a FileCommandMOD; a
+            // type other than the command models and their values is refused by the binder.
             do
             {
                 model = (bf.Deserialize(stream)) as FileCommandMOD;

@@ -66,6 +66,14 @@ namespace Gallevio.Base.Util.Log
                 return false;
             return true;
         }
+
+        /// <summary>
+        /// Built from the same three fields as Equals, so equal logs share a hash code.
+        /// </summary>
+        public override int GetHashCode()
+        {
+            return (ExceptionType + "\0" + ExceptionMessage + "\0" + StackTrace).GetHashCode();
+        }
         #endregion
     }
 }

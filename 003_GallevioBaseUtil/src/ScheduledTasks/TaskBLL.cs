@@ -17,6 +17,11 @@ namespace Gallevio.Base.Util.ScheduledTasks
         private static IList<TaskMOD> tasks;
         private static Timer timer;
         private static TaskDAL tdal;
+        /// <summary>
+        /// Guards the task list: the timer ticks, the run threads that count and save their results
+        /// and the callers' Add, Modify, Start, Stop, Delete and Init take turns on it.
+        /// </summary>
+        private static object locker = new object();
 
         #endregion
 
@@ -50,10 +55,13 @@ namespace Gallevio.Base.Util.ScheduledTasks
         /// </summary>
         public static void Init()
         {
-            tasks = tdal.DeserializeTaskList();
-            if (Tasks.Count > 0 && !timer.Enabled)
+            lock (locker)
             {
-                timer.Enabled = true;
+                tasks = tdal.DeserializeTaskList();
+                if (Tasks.Count > 0 && !timer.Enabled)
+                {
+                    timer.Enabled = true;
+                }
             }
         }
 
@@ -84,24 +92,30 @@ namespace Gallevio.Base.Util.ScheduledTasks
         /// </summary>
         public static IList<TaskMOD> GetTaskList()
         {
-            IList<TaskMOD> resultList = new List<TaskMOD>();
-            foreach (TaskMOD mod in Tasks)
+            lock (locker)
             {
-                resultList.Add(mod.Clone());
+                IList<TaskMOD> resultList = new List<TaskMOD>();
+                foreach (TaskMOD mod in Tasks)
+                {
+                    resultList.Add(mod.Clone());
+                }
+                return resultList;
             }
-            return resultList;
         }
 
         public static TaskMOD GetTask(int id)
         {
-            for (int i = 0; i < Tasks.Count; i++)
+            lock (locker)
             {
-                if (Tasks[i].ID == id)
+                for (int i = 0; i < Tasks.Count; i++)
                 {
-                    return Tasks[i].Clone();
+                    if (Tasks[i].ID == id)
+                    {
+                        return Tasks[i].Clone();
+                    }
                 }
+                return null;
             }
-            return null;
         }
 
         /// <summary>
@@ -123,15 +137,18 @@ namespace Gallevio.Base.Util.ScheduledTasks
         /// </summary>
         public static void Add(TaskMOD model)
         {
-            model.ID = GetID();
-            model.Type.SortRunTimes();
-            model.NextExecutionTime = model.Type.GetNextExecutionTime(model.NextExecutionTime);
-            Tasks.Add(model);
-            //本次访问结束启动计划
-            tdal.SerializableTaskList(Tasks);
-            if (Tasks.Count > 0 && !timer.Enabled)
+            lock (locker)
             {
-                timer.Enabled = true;
+                model.ID = GetID();
+                model.Type.SortRunTimes();
+                model.NextExecutionTime = model.Type.GetNextExecutionTime(model.NextExecutionTime);
+                Tasks.Add(model);
+                //本次访问结束启动计划
+                tdal.SerializableTaskList(Tasks);
+                if (Tasks.Count > 0 && !timer.Enabled)
+                {
+                    timer.Enabled = true;
+                }
             }
         }
 
@@ -141,18 +158,21 @@ namespace Gallevio.Base.Util.ScheduledTasks
         /// </summary>
         public static void Modify(TaskMOD model)
         {
-            for (int i = 0; i < Tasks.Count; i++)
+            lock (locker)
             {
-                if (Tasks[i].ID == model.ID)
+                for (int i = 0; i < Tasks.Count; i++)
                 {
-                    model.Type.SortRunTimes();
-                    model.NextExecutionTime = null;
-                    model.NextExecutionTime = model.Type.GetNextExecutionTime(model.NextExecutionTime);
-                    Tasks[i] = model;
-                    tdal.SerializableTaskList(Tasks);
-                    if (Tasks.Count > 0 && !timer.Enabled)
+                    if (Tasks[i].ID == model.ID)
                     {
-                        timer.Enabled = true;
+                        model.Type.SortRunTimes();
+                        model.NextExecutionTime = null;
+                        model.NextExecutionTime = model.Type.GetNextExecutionTime(model.NextExecutionTime);
+                        Tasks[i] = model;
+                        tdal.SerializableTaskList(Tasks);
+                        if (Tasks.Count > 0 && !timer.Enabled)
+                        {
+                            timer.Enabled = true;
+                        }
                     }
                 }
             }
@@ -167,13 +187,16 @@ namespace Gallevio.Base.Util.ScheduledTasks
         /// </summary>
         public static void Stop(int id)
         {
-            for (int i = 0; i < Tasks.Count; i++)
+            lock (locker)
             {
-                if (Tasks[i].ID == id)
+                for (int i = 0; i < Tasks.Count; i++)
                 {
-                    Tasks[i].Enabled = false;
-                    Tasks[i].NextExecutionTime = null;
-                    tdal.SerializableTaskList(Tasks);
+                    if (Tasks[i].ID == id)
+                    {
+                        Tasks[i].Enabled = false;
+                        Tasks[i].NextExecutionTime = null;
+                        tdal.SerializableTaskList(Tasks);
+                    }
                 }
             }
         }
@@ -181,13 +204,16 @@ namespace Gallevio.Base.Util.ScheduledTasks
 
         public static void Start(int id)
         {
-            for (int i = 0; i < Tasks.Count; i++)
+            lock (locker)
             {
-                if (Tasks[i].ID == id)
+                for (int i = 0; i < Tasks.Count; i++)
                 {
-                    Tasks[i].Enabled = true;
-                    Tasks[i].NextExecutionTime = Tasks[i].Type.GetNextExecutionTime(null);
-                    tdal.SerializableTaskList(Tasks);
+                    if (Tasks[i].ID == id)
+                    {
+                        Tasks[i].Enabled = true;
+                        Tasks[i].NextExecutionTime = Tasks[i].Type.GetNextExecutionTime(null);
+                        tdal.SerializableTaskList(Tasks);
+                    }
                 }
             }
         }
@@ -197,18 +223,21 @@ namespace Gallevio.Base.Util.ScheduledTasks
         /// </summary>
         public static void Delete(int id)
         {
-            for (int i = 0; i < Tasks.Count; i++)
+            lock (locker)
             {
-                if (Tasks[i].ID == id)
+                for (int i = 0; i < Tasks.Count; i++)
                 {
-                    if (Tasks[i].Enabled)
+                    if (Tasks[i].ID == id)
                     {
-                        throw new Exception("删除任务计划之前必须先停止");
+                        if (Tasks[i].Enabled)
+                        {
+                            throw new Exception("删除任务计划之前必须先停止");
+                        }
+                        // After RemoveAt the loop still advances i, so the element that shifted into i
+                        // is skipped; ids are unique, so only one match is expected.
+                        Tasks.RemoveAt(i);
+                        tdal.SerializableTaskList(Tasks);
                     }
-                    // After RemoveAt the loop still advances i, so the element that shifted into i
-                    // is skipped; ids are unique, so only one match is expected.
-                    Tasks.RemoveAt(i);
-                    tdal.SerializableTaskList(Tasks);
                 }
             }
         }
@@ -226,61 +255,64 @@ namespace Gallevio.Base.Util.ScheduledTasks
         {
             try
             {
-                DateTime now = DateTime.Now;
-                // Truncates to the whole minute so comparisons use minute precision.
-                now = now.AddSeconds(-now.Second).AddMilliseconds(-now.Millisecond);
-                int count = 0;
-                int runCount;
-                TaskDetailMOD detail;
-                while (count < Tasks.Count)
+                lock (locker)
                 {
-                    if (Tasks[count].Enabled && Tasks[count].NextExecutionTime != null)
+                    DateTime now = DateTime.Now;
+                    // Truncates to the whole minute so comparisons use minute precision.
+                    now = now.AddSeconds(-now.Second).AddMilliseconds(-now.Millisecond);
+                    int count = 0;
+                    int runCount;
+                    TaskDetailMOD detail;
+                    while (count < Tasks.Count)
                     {
-                        runCount = Tasks[count].Type.RunCount;
-                        // A RunCount of 0 means no limit; otherwise the task stops once successes
-                        // plus failures reach it, e.g. RunCount 3 stops after 2 successes and 1
-                        // failure.
-                        if (runCount == 0 || runCount > Tasks[count].SuccessCount + Tasks[count].FailedCount)//判断执行次数是否达到
+                        if (Tasks[count].Enabled && Tasks[count].NextExecutionTime != null)
                         {
-                            // A due minute already in the past means the run was missed, for
-                            // example while the service was down; it is logged as not executed and
-                            // the schedule advances one step.
-                            if (new DateTime(Tasks[count].NextExecutionTime.Value.Year, Tasks[count].NextExecutionTime.Value.Month, Tasks[count].NextExecutionTime.Value.Day, Tasks[count].NextExecutionTime.Value.Hour, Tasks[count].NextExecutionTime.Value.Minute, 0) < new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute, 0))//服务已宕机
+                            runCount = Tasks[count].Type.RunCount;
+                            // A RunCount of 0 means no limit; otherwise the task stops once successes
+                            // plus failures reach it, e.g. RunCount 3 stops after 2 successes and 1
+                            // failure.
+                            if (runCount == 0 || runCount > Tasks[count].SuccessCount + Tasks[count].FailedCount)//判断执行次数是否达到
                             {
-                                detail = new TaskDetailMOD();
-                                detail.ID = Tasks[count].ID;
-                                detail.StartTime = Tasks[count].NextExecutionTime;
-                                detail.EndTime = DateTime.Now;
-                                detail.Status = TaskDetailMOD.NotExecute;
-                                tdal.AddTaskDetail(detail);
-                                Tasks[count].NextExecutionTime = Tasks[count].Type.GetNextExecutionTime(Tasks[count].NextExecutionTime);
-                                Tasks[count].NotExecuteCount++;
-                                tdal.SerializableTaskList(Tasks);
-                            }
-                            // Fires when the due time falls in the current minute;
-                            // NextExecutionTime is advanced before the thread starts, so later
-                            // ticks in that minute no longer match.
-                            if (Tasks[count].NextExecutionTime.Value.ToString("yyyy-MM-dd HH:mm") == now.ToString("yyyy-MM-dd HH:mm"))
-                            {
-                                //设置下次执行时间
-                                Tasks[count].NextExecutionTime = Tasks[count].Type.GetNextExecutionTime(Tasks[count].NextExecutionTime);
-                                tdal.SerializableTaskList(Tasks);
+                                // A due minute already in the past means the run was missed, for
+                                // example while the service was down; it is logged as not executed and
+                                // the schedule advances one step.
+                                if (new DateTime(Tasks[count].NextExecutionTime.Value.Year, Tasks[count].NextExecutionTime.Value.Month, Tasks[count].NextExecutionTime.Value.Day, Tasks[count].NextExecutionTime.Value.Hour, Tasks[count].NextExecutionTime.Value.Minute, 0) < new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute, 0))//服务已宕机
+                                {
+                                    detail = new TaskDetailMOD();
+                                    detail.ID = Tasks[count].ID;
+                                    detail.StartTime = Tasks[count].NextExecutionTime;
+                                    detail.EndTime = DateTime.Now;
+                                    detail.Status = TaskDetailMOD.NotExecute;
+                                    tdal.AddTaskDetail(detail);
+                                    Tasks[count].NextExecutionTime = Tasks[count].Type.GetNextExecutionTime(Tasks[count].NextExecutionTime);
+                                    Tasks[count].NotExecuteCount++;
+                                    tdal.SerializableTaskList(Tasks);
+                                }
+                                // Fires when the due time falls in the current minute;
+                                // NextExecutionTime is advanced before the thread starts, so later
+                                // ticks in that minute no longer match.
+                                if (Tasks[count].NextExecutionTime.Value.ToString("yyyy-MM-dd HH:mm") == now.ToString("yyyy-MM-dd HH:mm"))
+                                {
+                                    //设置下次执行时间
+                                    Tasks[count].NextExecutionTime = Tasks[count].Type.GetNextExecutionTime(Tasks[count].NextExecutionTime);
+                                    tdal.SerializableTaskList(Tasks);
 
-                                System.Threading.ParameterizedThreadStart start = new System.Threading.ParameterizedThreadStart(RunFunction);
-                                System.Threading.Thread thread = new System.Threading.Thread(start);
-                                //启动线程
-                                thread.Start(Tasks[count]);
+                                    System.Threading.ParameterizedThreadStart start = new System.Threading.ParameterizedThreadStart(RunFunction);
+                                    System.Threading.Thread thread = new System.Threading.Thread(start);
+                                    //启动线程
+                                    thread.Start(Tasks[count]);
+                                }
+                            }
+                            else
+                            {
+                                // Once the run limit is reached the task stays enabled but never fires
+                                // again.
+                                Tasks[count].NextExecutionTime = null;
+                                tdal.SerializableTaskList(Tasks);
                             }
                         }
-                        else
-                        {
-                            // Once the run limit is reached the task stays enabled but never fires
-                            // again.
-                            Tasks[count].NextExecutionTime = null;
-                            tdal.SerializableTaskList(Tasks);
-                        }
+                        count++;
                     }
-                    count++;
                 }
             }
             catch (Exception ex)
@@ -325,13 +357,19 @@ namespace Gallevio.Base.Util.ScheduledTasks
                         detail.ExMessage = ex.InnerException.Message;
                     }
                     tdal.AddTaskDetail(detail);
-                    mod.FailedCount++;
-                    tdal.SerializableTaskList(Tasks);
+                    lock (locker)
+                    {
+                        mod.FailedCount++;
+                        tdal.SerializableTaskList(Tasks);
+                    }
                     return;
                 }
                 tdal.AddTaskDetail(detail);
-                mod.SuccessCount++;
-                tdal.SerializableTaskList(Tasks);
+                lock (locker)
+                {
+                    mod.SuccessCount++;
+                    tdal.SerializableTaskList(Tasks);
+                }
             }
             catch (Exception ex)
             {
