@@ -23,8 +23,8 @@ namespace Gallevio.Base.Util
             }
 
             // Finds the field with the same name as the value. A value with no named member, such
-            // as a combined flag, has no field, so GetField returns null and the next call throws.
-            object[] objs = TEnum.GetType().GetField(TEnum.ToString()).GetCustomAttributes(true);
+            // as a combined flag, has no field and so no description.
+            object[] objs = TEnum.GetType().GetField(TEnum.ToString())?.GetCustomAttributes(true) ?? new object[0];
             for (int i = 0; i < objs.Length; i++)
             {
                 DescriptionAttribute customAttributes = objs[i] as DescriptionAttribute;

@@ -24,9 +24,15 @@ namespace Gallevio.Base.Util
                 // if the current process also resolves to that name.
                 if (GetUserByProcessID(processes[i].Id) == userName)
                 {
-                    // Kill throws if the process has already exited between listing and killing,
-                    // which stops the loop.
-                    processes[i].Kill();
+                    // A process that has exited between listing and killing needs no killing, and
+                    // the loop goes on to the others.
+                    try
+                    {
+                        processes[i].Kill();
+                    }
+                    catch (System.InvalidOperationException)
+                    {
+                    }
                 }
             }
         }
@@ -40,26 +46,32 @@ namespace Gallevio.Base.Util
         {
             SelectQuery query = new SelectQuery("SELECT * FROM Win32_Process WHERE processID=" + processID.ToString());
 
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
             string userName = string.Empty;
-            try
+            // The searcher and its results hold WMI resources until they are disposed.
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(query))
             {
-                foreach (ManagementObject disk in searcher.Get())
+                try
                 {
-                    ManagementBaseObject inPar = null;
-                    ManagementBaseObject outPar = null;
+                    using (ManagementObjectCollection results = searcher.Get())
+                    {
+                        foreach (ManagementObject disk in results)
+                        {
+                            ManagementBaseObject inPar = null;
+                            ManagementBaseObject outPar = null;
 
-                    inPar = disk.GetMethodParameters("GetOwner");
-                    outPar = disk.InvokeMethod("GetOwner", inPar, null);
+                            inPar = disk.GetMethodParameters("GetOwner");
+                            outPar = disk.InvokeMethod("GetOwner", inPar, null);
 
-                    // Only the first matching WMI object is used.
-                    userName = outPar["User"].ToString();
-                    break;
+                            // Only the first matching WMI object is used.
+                            userName = outPar["User"].ToString();
+                            break;
+                        }
+                    }
                 }
-            }
-            catch
-            {
-                userName = "SYSTEM";
+                catch
+                {
+                    userName = "SYSTEM";
+                }
             }
 
             // If no process matches the ID, the result is an empty string, not "SYSTEM".

@@ -51,7 +51,7 @@ namespace Gallevio.Base.Util
             }
 
             char[] code = new char[len];
-            string baseStr = "0123456789ABCDEFGHIJKLMNOPQRSTUWXYZ";
+            string baseStr = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ";
 
             for (int i = 0; i < len; i++)
             {

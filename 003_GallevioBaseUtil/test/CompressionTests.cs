@@ -31,7 +31,7 @@ public class CompressionTests : IDisposable
     {
         string rar = Path.Combine(dir, "f.rar");
         CompressHelper.Compression(Path.Combine(dir, "src"), rar, "pw", CompressType.Optimal);
-        CompressHelper.Decompression(Path.Combine(dir, "bad"), rar, "no");
+        Assert.ThrowsAny<Exception>(() => CompressHelper.Decompression(Path.Combine(dir, "bad"), rar, "no"));
         Assert.False(File.Exists(Path.Combine(dir, "bad", "src", "a.txt")));
         CompressHelper.Decompression(Path.Combine(dir, "out"), rar, "pw");
         Assert.Equal(Tree(Path.Combine(dir, "src")), Tree(Path.Combine(dir, "out", "src")));

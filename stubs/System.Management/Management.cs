@@ -90,7 +90,7 @@ namespace System.Management
     /// <summary>
     /// 执行查询：该进程存在时得到一个对象，否则没有对象
     /// </summary>
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
         private SelectQuery query;
 
@@ -99,9 +99,9 @@ namespace System.Management
             this.query = query;
         }
 
-        public IEnumerable<ManagementObject> Get()
+        public ManagementObjectCollection Get()
         {
-            List<ManagementObject> result = new List<ManagementObject>();
+            ManagementObjectCollection result = new ManagementObjectCollection();
             Dictionary<string, string> status = null;
             try
             {
@@ -119,6 +119,13 @@ namespace System.Management
         }
 
         /// <summary>
+        /// 查询不占用资源，没有要释放的
+        /// </summary>
+        public void Dispose()
+        {
+        }
+
+        /// <summary>
         /// 读取 /proc/N/status 的各行，键为冒号前的名称
         /// </summary>
         internal static Dictionary<string, string> ReadStatus(int processId)
@@ -133,6 +140,16 @@ namespace System.Management
                 }
             }
             return status;
+        }
+    }
+
+    /// <summary>
+    /// 查询结果，只在内存中，没有要释放的
+    /// </summary>
+    public class ManagementObjectCollection : List<ManagementObject>, IDisposable
+    {
+        public void Dispose()
+        {
         }
     }
 }

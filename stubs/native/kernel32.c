@@ -147,7 +147,7 @@ static void find(const line_t *lines, size_t count, const char *section, const c
     }
 }
 
-int64_t GetPrivateProfileString(const char *section, const char *key, const char *def, char *ret, int size,
+uint32_t GetPrivateProfileString(const char *section, const char *key, const char *def, char *ret, int size,
     const char *path)
 {
     size_t n, count, vlen;
@@ -194,10 +194,10 @@ int64_t GetPrivateProfileString(const char *section, const char *key, const char
     ret[vlen] = '\0';
     free(lines);
     free(buf);
-    return (int64_t)vlen;
+    return (uint32_t)vlen;
 }
 
-int64_t WritePrivateProfileString(const char *section, const char *key, const char *value, const char *path)
+int WritePrivateProfileString(const char *section, const char *key, const char *value, const char *path)
 {
     size_t n, count, i;
     long sec, end, at;

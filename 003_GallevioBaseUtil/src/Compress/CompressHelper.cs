@@ -79,9 +79,12 @@ namespace Gallevio.Base.Util.Compress
             pro.StartInfo = info;
             pro.StartInfo.UseShellExecute = true;
             pro.Start();
-            // Blocks until WinRAR exits; its exit code is not checked, so failures are not
-            // reported.
+            // Blocks until WinRAR exits; a nonzero exit code means the archive was not made.
             pro.WaitForExit();
+            if (pro.ExitCode != 0)
+            {
+                throw new Exception("WinRAR 压缩失败，退出码: " + pro.ExitCode);
+            }
         }
 
         /// <summary>
@@ -126,6 +129,10 @@ namespace Gallevio.Base.Util.Compress
             pro.StartInfo.UseShellExecute = true;
             pro.Start();
             pro.WaitForExit();
+            if (pro.ExitCode != 0)
+            {
+                throw new Exception("WinRAR 解压失败，退出码: " + pro.ExitCode);
+            }
         }
 
         /// <summary>
@@ -584,9 +591,11 @@ namespace Gallevio.Base.Util.Compress
                 throw new Exception("指定要解压的文件不是ZIP格式");
             }
 
-            // This stream is closed when UnZip closes the ZipInputStream over it.
-            FileStream stream = File.OpenRead(compFilePath);
-            UnZip(sourcePath, stream, password);
+            // Closed here too, in case UnZip fails before its ZipInputStream takes the stream over.
+            using (FileStream stream = File.OpenRead(compFilePath))
+            {
+                UnZip(sourcePath, stream, password);
+            }
         }
 
         /// <summary>

@@ -50,9 +50,9 @@ namespace Gallevio.Base.Util.KeyWord
                 return null;
             }
 
-            // One slot per UTF-16 code unit of a word's first character, so lookup in Filter is a
-            // direct index; slot ushort.MaxValue (65535) itself is out of range and would throw.
-            IList<string>[] resultArr = new List<string>[ushort.MaxValue];
+            // One slot per UTF-16 code unit of a word's first character, 0 to 65535, so lookup in
+            // Filter is a direct index.
+            IList<string>[] resultArr = new List<string>[ushort.MaxValue + 1];
             foreach (string item in KeyWordList)
             {
                 // Empty or null words are skipped because they have no first character to index

@@ -181,7 +181,6 @@ namespace Gallevio.Base.Util.Log
         /// <returns></returns>
         public IList<ExceptionLogMOD> GetModels(int year, int month)
         {
-            // Reads take no lock, so a read can race a write in progress.
             filePath = Path.Combine(path, year + "-" + month + ".xml.webinfo");
             if (!File.Exists(filePath))
             {
@@ -189,7 +188,12 @@ namespace Gallevio.Base.Util.Log
                 return null;
             }
             System.Xml.XmlDataDocument xmlDataDoc = new System.Xml.XmlDataDocument();
-            xmlDataDoc.DataSet.ReadXml(filePath);
+            // The file is read under the writers' lock, so a save in progress is never read half
+            // written.
+            lock (locker)
+            {
+                xmlDataDoc.DataSet.ReadXml(filePath);
+            }
             if (xmlDataDoc.DataSet.Tables.Count == 0)
             {
                 return null;
@@ -235,7 +239,10 @@ namespace Gallevio.Base.Util.Log
                 return null;
             }
             System.Xml.XmlDataDocument xmlDataDoc = new System.Xml.XmlDataDocument();
-            xmlDataDoc.DataSet.ReadXml(filePath);
+            lock (locker)
+            {
+                xmlDataDoc.DataSet.ReadXml(filePath);
+            }
             // Unlike GetModels there is no table-count check here before Tables[0].
             var dt = xmlDataDoc.DataSet.Tables[0];
             for (int i = 0; i < dt.Rows.Count; i++)

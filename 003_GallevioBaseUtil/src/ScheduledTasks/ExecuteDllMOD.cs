@@ -67,11 +67,13 @@ namespace Gallevio.Base.Util.ScheduledTasks
             if (Function == null)
             {
                 Assembly assembly = Assembly.LoadFrom(AppDomain.CurrentDomain.BaseDirectory + DllFilePath);
-                Function = assembly.GetType(NameSpace + "." + ClassName).GetMethod(FunctionName);
-                if (!(Function.IsStatic && Function.GetParameters().Length == 0))
+                // Kept only once it has passed the check, so every run of a wrong method fails alike.
+                MethodInfo method = assembly.GetType(NameSpace + "." + ClassName).GetMethod(FunctionName);
+                if (!(method.IsStatic && method.GetParameters().Length == 0))
                 {
                     throw new Exception("计划任务内的方法必须是静态的无参的");
                 }
+                Function = method;
             }
             Function.Invoke(null, null);
         }

@@ -15,9 +15,12 @@ namespace Gallevio.Base.Util.ScheduledTasks
             {
                 throw new Exception("exe文件不存在");
             }
-            Process p = new Process();
-            p.StartInfo.FileName = EXEFilePath;
-            p.Start();
+            // Disposing releases the handle only; the started program runs on.
+            using (Process p = new Process())
+            {
+                p.StartInfo.FileName = EXEFilePath;
+                p.Start();
+            }
         }
         public ExecuteEXEMOD()
         { }

@@ -180,8 +180,9 @@ namespace Gallevio.Base.Util.ScheduledTasks
             int minuteNew = 0;
             DateTime runTime = new DateTime();
             // Each pass scans one calendar year; a year with nothing after temp sends the loop to
-            // the next year.
-            while (runTime <= temp) //该循环即可到当年内天执行的时间，又可得到以后年内天执行的时间 ，当执行的时间在未来时候节省了时间
+            // the next year. Leap days come back within eight years (2096, 2104), so the search goes
+            // on that far before it gives up, e.g. for a schedule set only for February 29.
+            while (runTime <= temp || yearNew < dt.Year + 8) //该循环即可到当年内天执行的时间，又可得到以后年内天执行的时间 ，当执行的时间在未来时候节省了时间
             {
                 yearNew++;
                 monthNew = 1;
