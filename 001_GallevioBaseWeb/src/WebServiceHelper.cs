@@ -1,6 +1,7 @@
 using System;
 using System.CodeDom;
 using System.CodeDom.Compiler;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -47,10 +48,8 @@ namespace Gallevio.Base.Web
             if (asm == null)
             {
                 // 验证对象是否定义过
-                if (!Locker.Keys.Contains(model.Url))
-                {
-                    Locker[model.Url] = new object();
-                }
+                // TryAdd keeps the first lock object when two calls add one at the same time.
+                Locker.TryAdd(model.Url, new object());
 
 
                 ServiceDescription sd;
@@ -145,7 +144,8 @@ namespace Gallevio.Base.Web
             if (string.IsNullOrEmpty(model.FuncName)) throw new ArgumentNullException("方法名不能为空！");
 
 
-            model.Url = model.Url.Trim().ToLower();
+            // The URL keeps its case: paths and queries may be case-sensitive on the server.
+            model.Url = model.Url.Trim();
             model.ClassName = model.ClassName.Trim();
             model.FuncName = model.FuncName.Trim();
 
@@ -153,11 +153,11 @@ namespace Gallevio.Base.Web
             #region 验证URL地址是否合法
             //URL可以带http://或者https://
             bool isHttp = false;
-            if (model.Url.StartsWith("http://"))
+            if (model.Url.StartsWith("http://", StringComparison.OrdinalIgnoreCase))
             {
                 isHttp = true;
             }
-            else if (model.Url.StartsWith("https://"))
+            else if (model.Url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
             {
                 isHttp = false;
             }
@@ -169,7 +169,7 @@ namespace Gallevio.Base.Web
 
             // The suffix is added at most once, so a URL that already ends with "?wsdl" is left as
             // it is.
-            if (!model.Url.EndsWith("?wsdl"))
+            if (!model.Url.EndsWith("?wsdl", StringComparison.OrdinalIgnoreCase))
             {
                 //如果结尾没有?wsdl，则加上?wsdl
                 model.Url = model.Url + "?wsdl";
@@ -326,10 +326,11 @@ namespace Gallevio.Base.Web
         #region 历史编译记录
         /// <summary>
         /// Both dictionaries are keyed by the normalised URL. Locker holds one lock object per URL,
-        /// and that lock guards writes to HistroyData.
+        /// and that lock guards writes to HistroyData; both are concurrent dictionaries, so calls
+        /// for different URLs may read and write them at the same time.
         /// </summary>
-        private static Dictionary<string, System.Reflection.Assembly> HistroyData = new Dictionary<string, System.Reflection.Assembly>();
-        private static Dictionary<string, object> Locker = new Dictionary<string, object>();
+        private static ConcurrentDictionary<string, System.Reflection.Assembly> HistroyData = new ConcurrentDictionary<string, System.Reflection.Assembly>();
+        private static ConcurrentDictionary<string, object> Locker = new ConcurrentDictionary<string, object>();
         #endregion
     }
 }

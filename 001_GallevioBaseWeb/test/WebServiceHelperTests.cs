@@ -48,7 +48,7 @@ public class HostCollection : ICollectionFixture<HostFixture> { }
 [Collection("host")]
 public class WebServiceHelperTests
 {
-    const string Demo = HostFixture.Http + "demoservice.asmx";
+    const string Demo = HostFixture.Http + "DemoService.asmx";
 
     [Fact]
     public void Excute_ReturnsAnswerAndOutValue()
@@ -81,14 +81,14 @@ public class WebServiceHelperTests
     {
         Assert.Null(WebServiceHelper.GetCertificate("NoSuchSubject", StoreLocation.CurrentUser));
         var cert = WebServiceHelper.GetCertificate("GallevioTestClient", StoreLocation.CurrentUser);
-        Assert.Equal(3, WebServiceHelper.Excute(HostFixture.Https + "demoservice.asmx", "DemoService", "Divide", cert, 17, 5, 0));
+        Assert.Equal(3, WebServiceHelper.Excute(HostFixture.Https + "DemoService.asmx", "DemoService", "Divide", cert, 17, 5, 0));
     }
 
     [Theory]
     [InlineData("", "DemoService", "Divide", "URL地址不能为空")]
     [InlineData(Demo, "", "Divide", "类名不能为空")]
     [InlineData(Demo, "DemoService", "", "方法名不能为空")]
-    [InlineData("127.0.0.1:8082/demoservice.asmx", "DemoService", "Divide", "http://")]
+    [InlineData("127.0.0.1:8082/DemoService.asmx", "DemoService", "Divide", "http://")]
     [InlineData(Demo, "NoService", "Divide", "类名不存在")]
     [InlineData(Demo, "DemoService", "NoMethod", "方法名不存在")]
     public void Excute_RefusesBadCall(string url, string cls, string func, string error)
