@@ -203,9 +203,9 @@ namespace MivoVex
 
             //获取form提交过来的数据
             string post = postCollection[postDataKey + "_hid"];
-            // The field must hold a comma; with no comma posts[1] does not exist, and a missing
-            // field makes post null.
-            string[] posts = post.Split(',');
+            // A missing field (the control was not rendered) counts as empty, and a value without a
+            // comma has no y: in both cases the position stays as it was.
+            string[] posts = (post ?? string.Empty).Split(',');
             int x = 0;
             int y = 0;
 
@@ -215,7 +215,7 @@ namespace MivoVex
             {
                 X = x;
             }
-            if (int.TryParse(posts[1], out y))
+            if (posts.Length > 1 && int.TryParse(posts[1], out y))
             {
                 Y = y;
             }

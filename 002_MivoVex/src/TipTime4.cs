@@ -119,9 +119,9 @@ namespace MivoVex
 
             //获取form提交过来的数据
             string post = postCollection[postDataKey + "_hid"];
-            // Fails if the field is missing (post is null) or if it has no comma (posts[1] is out
-            // of range).
-            string[] posts = post.Split(',');
+            // A missing field counts as empty, and a value without a comma has no y: in both cases
+            // the position stays as it was.
+            string[] posts = (post ?? string.Empty).Split(',');
             int x = 0;
             int y = 0;
 
@@ -129,7 +129,7 @@ namespace MivoVex
             {
                 X = x;
             }
-            if (int.TryParse(posts[1], out y))
+            if (posts.Length > 1 && int.TryParse(posts[1], out y))
             {
                 Y = y;
             }

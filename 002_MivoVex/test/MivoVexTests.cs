@@ -89,6 +89,14 @@ namespace MivoVex.Tests
             Assert.Matches("id=\"tip4\" style=\"[^\"]*left:120px;top:80px;", page);
         }
 
+        [Fact]
+        public void PostbackWithoutPositionKeepsThePage()
+        {
+            string page = Post(SiteFixture.Url, "post=Postback", "");
+            Assert.Matches("id=\"tip\" style=\"[^\"]*cursor:move;position:absolute;\"", page);
+            Assert.Matches("id=\"tip4\" style=\"[^\"]*cursor:move;position:absolute;\"", page);
+        }
+
         [Theory]
         [InlineData(-1, true)]
         [InlineData(60, false)]
