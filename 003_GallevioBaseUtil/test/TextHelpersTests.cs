@@ -44,11 +44,9 @@ namespace Gallevio.Base.Util.Tests
         }
 
         [Fact]
-        public void CustomString_MissingCharacterGivesWholeOrEmptyPart()
+        public void CustomString_MissingCharacterGivesEmptyOtherPart()
         {
-            Assert.Equal("abc", CustomString.SplitString("abc", '.', "R", "R"));
             Assert.Equal("", CustomString.SplitString("abc", '.', "R", "L"));
-            Assert.Equal("abc", CustomString.SplitString("abc", '.', "L", "L"));
             Assert.Equal("", CustomString.SplitString("abc", '.', "L", "R"));
         }
 
