@@ -5,7 +5,7 @@
 # ( "%1") and starts the rest, and Mono's Process.Start takes quotes in a file name literally (it
 # quotes a name with spaces itself). Mono keeps the value in files (as root under
 # /etc/mono/registry, else under ~/.mono/registry). Needs mono-complete (csharp).
-# 003_GallevioBaseUtil/test runs it after its build.
+# Gallevio.Base.Util/test runs it after its build.
 set -e
 key='HKEY_CLASSES_ROOT\Applications\WinRar.exe\Shell\Open\Command'
 value="$(cd "$(dirname "$0")" && pwd)/WinRAR \"%1\""
