@@ -40,9 +40,9 @@ namespace Gallevio.Base.Web
             #region 取得程序集（优化，如果以前已经取过，则直接从内存中取）
             if (!model.IsRecompile)
             {
-                if (HistroyData.Keys.Contains(model.Url))
+                if (HistoryData.Keys.Contains(model.Url))
                 {
-                    asm = HistroyData[model.Url];
+                    asm = HistoryData[model.Url];
                 }
             }
             if (asm == null)
@@ -124,7 +124,7 @@ namespace Gallevio.Base.Web
                 {
                     // The cache key is the normalised URL with "?wsdl", which Excute builds before
                     // this point.
-                    HistroyData[model.Url] = asm;
+                    HistoryData[model.Url] = asm;
                 }
             }
             #endregion
@@ -219,17 +219,17 @@ namespace Gallevio.Base.Web
                 PropertyInfo sHeaderInfo = t.GetProperty("SecuritySoapHeaderValue");
                 if (sHeaderInfo != null)
                 {
-                    Type NewType = asm.GetType("GallevioWebservice.SecuritySoapHeader");
-                    if (NewType != null)
+                    Type headerType = asm.GetType("GallevioWebservice.SecuritySoapHeader");
+                    if (headerType != null)
                     {
-                        object NewT = Activator.CreateInstance(NewType);
-                        PropertyInfo NextPInfo = NewType.GetProperty("UserName");
-                        NextPInfo.SetValue(NewT, model.SHeader.UserName, null);
-                        NextPInfo = NewType.GetProperty("Password");
-                        NextPInfo.SetValue(NewT, model.SHeader.Password, null);
-                        NextPInfo = NewType.GetProperty("Data");
-                        NextPInfo.SetValue(NewT, model.SHeader.Data, null);
-                        sHeaderInfo.SetValue(obj, NewT, null);
+                        object header = Activator.CreateInstance(headerType);
+                        PropertyInfo headerProperty = headerType.GetProperty("UserName");
+                        headerProperty.SetValue(header, model.SHeader.UserName, null);
+                        headerProperty = headerType.GetProperty("Password");
+                        headerProperty.SetValue(header, model.SHeader.Password, null);
+                        headerProperty = headerType.GetProperty("Data");
+                        headerProperty.SetValue(header, model.SHeader.Data, null);
+                        sHeaderInfo.SetValue(obj, header, null);
                     }
                 }
             }
@@ -326,10 +326,10 @@ namespace Gallevio.Base.Web
         #region 历史编译记录
         /// <summary>
         /// Both dictionaries are keyed by the normalised URL. Locker holds one lock object per URL,
-        /// and that lock guards writes to HistroyData; both are concurrent dictionaries, so calls
+        /// and that lock guards writes to HistoryData; both are concurrent dictionaries, so calls
         /// for different URLs may read and write them at the same time.
         /// </summary>
-        private static ConcurrentDictionary<string, System.Reflection.Assembly> HistroyData = new ConcurrentDictionary<string, System.Reflection.Assembly>();
+        private static ConcurrentDictionary<string, System.Reflection.Assembly> HistoryData = new ConcurrentDictionary<string, System.Reflection.Assembly>();
         private static ConcurrentDictionary<string, object> Locker = new ConcurrentDictionary<string, object>();
         #endregion
     }

@@ -50,7 +50,7 @@ namespace Gallevio.Base.Web.SMS
         private static void AsyncSendThread(Object obj)
         {
             AsyncSendMOD asObj = obj as AsyncSendMOD;
-            IList<MessageResultMOD> matches = null;
+            IList<MessageResultMOD> results = null;
             Exception exp = null;
 
 
@@ -58,7 +58,7 @@ namespace Gallevio.Base.Web.SMS
             // reach the caller through the callback, where the exception or the results are set.
             try
             {
-                matches = Send(asObj.Model);
+                results = Send(asObj.Model);
             }
             catch (Exception ex)
             {
@@ -66,7 +66,7 @@ namespace Gallevio.Base.Web.SMS
             }
 
 
-            AsyncSendCompletedEventArgs e = new AsyncSendCompletedEventArgs(exp, matches, asObj.Parameter);
+            AsyncSendCompletedEventArgs e = new AsyncSendCompletedEventArgs(exp, results, asObj.Parameter);
             // The callback runs on the worker thread, so a null callBack fails there rather than
             // in the caller.
             asObj.CallBack(e);
