@@ -22,7 +22,7 @@ namespace Gallevio.Base.Util
         {
             char theCharCheck;
             int j;
-            string returnSTring;
+            string returnString;
 
             int i = theString.Length;
 
@@ -38,12 +38,12 @@ namespace Gallevio.Base.Util
 
                 if (returnPart == "R")        //分割字符右边部分
                 {
-                    returnSTring = theString.Substring(j + 1);
+                    returnString = theString.Substring(j + 1);
                 }
                 else
                 {
                     // A missing character leaves j at -1, before the string: nothing is left of it.
-                    returnSTring = theString.Substring(0, System.Math.Max(j, 0));
+                    returnString = theString.Substring(0, System.Math.Max(j, 0));
                 }
             }
             else
@@ -60,15 +60,15 @@ namespace Gallevio.Base.Util
                 {
                     // A missing character leaves j at the length, after the string: nothing is right
                     // of it.
-                    returnSTring = theString.Substring(System.Math.Min(j + 1, i));
+                    returnString = theString.Substring(System.Math.Min(j + 1, i));
                 }
                 else
                 {
-                    returnSTring = theString.Substring(0, j);
+                    returnString = theString.Substring(0, j);
                 }
             }
 
-            return returnSTring;
+            return returnString;
         }
 
         /// <summary>

@@ -14,8 +14,8 @@ namespace Gallevio.Base.Util
         /// <param name="nYear"></param>
         /// <param name="nNumWeek">需要求解的年中第几周</param>
         /// <param name="dtWeekStart"></param>
-        /// <param name="dtWeekeEnd"></param>
-        public static void GetWeek(int nYear, int nNumWeek, out DateTime dtWeekStart, out DateTime dtWeekeEnd)
+        /// <param name="dtWeekEnd"></param>
+        public static void GetWeek(int nYear, int nNumWeek, out DateTime dtWeekStart, out DateTime dtWeekEnd)
         {
             // Weeks are numbered from 1; zero or a negative value throws.
             if (nNumWeek <= 0)
@@ -31,7 +31,7 @@ namespace Gallevio.Base.Util
             // Days since Monday: DayOfWeek counts Sunday as 0, so it is moved to the end as 6.
             int daysFromMonday = ((int)newYearsday.DayOfWeek + 6) % 7;
             dtWeekStart = newYearsday.AddDays(-daysFromMonday);
-            dtWeekeEnd = newYearsday.AddDays(6 - daysFromMonday);
+            dtWeekEnd = newYearsday.AddDays(6 - daysFromMonday);
         }
 
         /// <summary>
@@ -53,7 +53,7 @@ namespace Gallevio.Base.Util
         }
 
         #region 获取月份BYDAY
-            /// <summary>
+        /// <summary>
         /// 获取日期天数 BY天数
         /// </summary>
         /// <param name="day"></param>

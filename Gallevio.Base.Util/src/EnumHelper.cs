@@ -12,9 +12,9 @@ namespace Gallevio.Base.Util
         /// 通过枚举对象获取枚举的描述信息
         /// </summary>
         /// <typeparam name="T">枚举类型</typeparam>
-        /// <param name="TEnum">枚举类型的某一个值</param>
+        /// <param name="enumValue">枚举类型的某一个值</param>
         /// <returns>枚举的描述信息</returns>
-        public static string GetDescription<T>(T TEnum)
+        public static string GetDescription<T>(T enumValue)
         {
             // T is checked instead of the value, so a boxed enum passed as object fails the check.
             if (!typeof(T).IsEnum)
@@ -24,13 +24,13 @@ namespace Gallevio.Base.Util
 
             // Finds the field with the same name as the value. A value with no named member, such
             // as a combined flag, has no field and so no description.
-            object[] objs = TEnum.GetType().GetField(TEnum.ToString())?.GetCustomAttributes(true) ?? new object[0];
+            object[] objs = enumValue.GetType().GetField(enumValue.ToString())?.GetCustomAttributes(true) ?? new object[0];
             for (int i = 0; i < objs.Length; i++)
             {
-                DescriptionAttribute customAttributes = objs[i] as DescriptionAttribute;
-                if (customAttributes != null)
+                DescriptionAttribute descriptionAttribute = objs[i] as DescriptionAttribute;
+                if (descriptionAttribute != null)
                 {
-                    return (customAttributes).Description;
+                    return descriptionAttribute.Description;
                 }
             }
             // An empty string means the member has no Description attribute.

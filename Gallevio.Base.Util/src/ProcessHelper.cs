@@ -54,13 +54,10 @@ namespace Gallevio.Base.Util
                 {
                     using (ManagementObjectCollection results = searcher.Get())
                     {
-                        foreach (ManagementObject disk in results)
+                        foreach (ManagementObject process in results)
                         {
-                            ManagementBaseObject inPar = null;
-                            ManagementBaseObject outPar = null;
-
-                            inPar = disk.GetMethodParameters("GetOwner");
-                            outPar = disk.InvokeMethod("GetOwner", inPar, null);
+                            ManagementBaseObject inPar = process.GetMethodParameters("GetOwner");
+                            ManagementBaseObject outPar = process.InvokeMethod("GetOwner", inPar, null);
 
                             // Only the first matching WMI object is used.
                             userName = outPar["User"].ToString();

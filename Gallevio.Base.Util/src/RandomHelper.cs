@@ -100,7 +100,7 @@ namespace Gallevio.Base.Util
             string baseStr = "0123456789ABCDEF";
             string str = string.Empty;
             // GB2312 must be available as an encoding on the machine, or GetEncoding throws.
-            System.Text.Encoding g2 = System.Text.Encoding.GetEncoding("GB2312");
+            System.Text.Encoding gb2312 = System.Text.Encoding.GetEncoding("GB2312");
             for (int i = 0; i < len; i++)
             {
                 // The first byte's high nibble is 0xB, 0xC or 0xD. With 0xD the low nibble is
@@ -130,7 +130,7 @@ namespace Gallevio.Base.Util
                 byte byte2 = Convert.ToByte(baseStr[ranWeima].ToString() + baseStr[ranWeima2].ToString(), 16);
                 byte[] bs = new byte[2] { byte1, byte2 };
                 // Each two-byte pair decodes to one character, so the result has len characters.
-                str = str + g2.GetString(bs);
+                str = str + gb2312.GetString(bs);
             }
 
             return str;

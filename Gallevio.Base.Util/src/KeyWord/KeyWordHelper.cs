@@ -325,7 +325,7 @@ namespace Gallevio.Base.Util.KeyWord
             // i advances either by one character or past a whole match, so matches never overlap.
             for (int i = MinIndex; i < MaxIndex; )
             {
-                bool IsEquals = true;
+                bool noWordMatched = true;
                 // Lower-casing the current char works with GetKeyWordArray, which filed
                 // ignore-case words under the lower-case first char too.
                 int normal = IsIgnoreCase ? char.ToLower(Content[i]) : Content[i];
@@ -407,15 +407,15 @@ namespace Gallevio.Base.Util.KeyWord
 
                         //跳过此词
                         i = i + strLength;
-                        // Clears IsEquals so the matched start character is not appended again
+                        // Clears noWordMatched so the matched start character is not appended again
                         // below.
-                        IsEquals = false;
+                        noWordMatched = false;
                         break;
                     }
                 }
 
                 //判断是否添加当前索引的元素
-                if (IsEquals)
+                if (noWordMatched)
                 {
                     sb.Append(Content[i]);
                     i++;

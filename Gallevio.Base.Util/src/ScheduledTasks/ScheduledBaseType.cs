@@ -143,34 +143,34 @@ namespace Gallevio.Base.Util.ScheduledTasks
             if (RunTimes.Count == 0)
             { return null; }
             
-            bool tempBool = true;
+            bool noneSelected = true;
             for (int i = 0; i < Day.Length; i++)
             {
                 if (Day[i])
                 {
-                    tempBool = !tempBool;
+                    noneSelected = false;
                     break;
                 }
             }
-            if (tempBool)
+            if (noneSelected)
             { return null; }
-            tempBool = true;
+            noneSelected = true;
             for (int i = 0; i < Month.Length; i++)
             {
                 if (Month[i])
                 {
-                    tempBool = !tempBool;
+                    noneSelected = false;
                     break;
                 }
             }
-            if (tempBool)
+            if (noneSelected)
             { return null; }
 
 
-            DateTime temp = lastTime == null ? DateTime.Now : lastTime.Value;
-            // dt is the date at midnight; temp keeps the full time so a run earlier that same day
+            DateTime lastRun = lastTime == null ? DateTime.Now : lastTime.Value;
+            // dt is the date at midnight; lastRun keeps the full time so a run earlier that same day
             // is skipped.
-            DateTime dt = new DateTime(temp.Year, temp.Month, temp.Day, 0, 0, 0); //将日期格式化
+            DateTime dt = new DateTime(lastRun.Year, lastRun.Month, lastRun.Day, 0, 0, 0); //将日期格式化
 
             // Starts a year early because the loop adds one year before each pass.
             int yearNew = dt.Year - 1;
@@ -179,10 +179,10 @@ namespace Gallevio.Base.Util.ScheduledTasks
             int hourNew = 0;
             int minuteNew = 0;
             DateTime runTime = new DateTime();
-            // Each pass scans one calendar year; a year with nothing after temp sends the loop to
+            // Each pass scans one calendar year; a year with nothing after lastRun sends the loop to
             // the next year. Leap days come back within eight years (2096, 2104), so the search goes
             // on that far before it gives up, e.g. for a schedule set only for February 29.
-            while (runTime <= temp || yearNew < dt.Year + 8) //该循环即可到当年内天执行的时间，又可得到以后年内天执行的时间 ，当执行的时间在未来时候节省了时间
+            while (runTime <= lastRun || yearNew < dt.Year + 8) //该循环即可到当年内天执行的时间，又可得到以后年内天执行的时间 ，当执行的时间在未来时候节省了时间
             {
                 yearNew++;
                 monthNew = 1;
@@ -216,7 +216,7 @@ namespace Gallevio.Base.Util.ScheduledTasks
                         {
                             continue;
                         }
-                        // Run times are tried in list order, so the first one later than temp
+                        // Run times are tried in list order, so the first one later than lastRun
                         // wins; SortRunTimes keeps that the earliest.
                         for (int k = 0; k < RunTimes.Count; k++)
                         {
@@ -224,7 +224,7 @@ namespace Gallevio.Base.Util.ScheduledTasks
                             minuteNew = RunTimes[k].Minute;
                             runTime = new DateTime(yearNew, monthNew,
                             dayNew, hourNew, minuteNew, 0);
-                            if (temp < runTime)
+                            if (lastRun < runTime)
                             {
                                 return runTime;
                             }
@@ -284,23 +284,23 @@ namespace Gallevio.Base.Util.ScheduledTasks
         {
             if (RunTimes.Count == 0)
             { return null; }
-            bool tempBool = true;
+            bool noneSelected = true;
             for (int i = 0; i < Week.Length; i++)
             {
                 if (Week[i])
                 {
-                    tempBool = !tempBool;
+                    noneSelected = false;
                     break;
                 }
             }
             // Returns null when no weekday is set, since no time could match.
-            if (tempBool)//判断傻瓜情况 周都没有选
+            if (noneSelected)//判断傻瓜情况 周都没有选
             { return null; }
-            DateTime temp = lastTime == null ? DateTime.Now : lastTime.Value;
-            DateTime dt = new DateTime(temp.Year, temp.Month, temp.Day, 0, 0, 0); //将日期格式化
+            DateTime lastRun = lastTime == null ? DateTime.Now : lastTime.Value;
+            DateTime dt = new DateTime(lastRun.Year, lastRun.Month, lastRun.Day, 0, 0, 0); //将日期格式化
             // Starts one interval back because the loop adds the interval before checking.
             DateTime runTime = dt.AddDays(-7 * Interval);
-            while (runTime <= temp)// 该循环即可得到本周执行的时间也可得到未来周执行的时间
+            while (runTime <= lastRun)// 该循环即可得到本周执行的时间也可得到未来周执行的时间
             {
                 runTime = runTime.AddDays(7 * Interval);
                 for (int i = 0; i < Week.Length; i++)
@@ -315,7 +315,7 @@ namespace Gallevio.Base.Util.ScheduledTasks
                     {
                         nextTime = new DateTime(nextTime.Year, nextTime.Month, nextTime.Day,
                             RunTimes[k].Hour, RunTimes[k].Minute, 0);
-                        if (temp < nextTime)
+                        if (lastRun < nextTime)
                         { return nextTime; }
                     }
                 }
