@@ -14,7 +14,7 @@ namespace Gallevio.Base.Util
             [MarshalAs(UnmanagedType.LPStr)] string pwzMimeProposed,
             uint dwMimeFlags,
             out IntPtr ppwzMimeOut,
-            uint dwReserverd
+            uint dwReserved
         );
 
         private enum FileAttributeFlags
@@ -34,7 +34,7 @@ namespace Gallevio.Base.Util
             FILE_ATTRIBUTE_NOT_CONTENT_INDEXED = 0x2000,
             FILE_ATTRIBUTE_ENCRYPTED = 0x4000
         }
-        private struct FileInfomation
+        private struct SHFILEINFO
         {
             public IntPtr hIcon;
             public int iIcon;
@@ -69,7 +69,7 @@ namespace Gallevio.Base.Util
         private static extern int GetFileInfo(
                string pszPath, // The file spec.
                int dwFileAttributes, // File attribute.
-               ref FileInfomation psfi,
+               ref SHFILEINFO psfi,
                int cbFileInfo,
                int uFlags);
 
@@ -109,10 +109,10 @@ namespace Gallevio.Base.Util
 
         private static string GetTypeName(string fileName)
         {
-            FileInfomation psfi = new FileInfomation();
-            // 0x80 is the normal file attribute and 0x400 asks for the type name only; the file
-            // need not be opened.
-            int t = GetFileInfo(fileName, 0x80, ref psfi, Marshal.SizeOf(psfi), 0x400);
+            SHFILEINFO psfi = new SHFILEINFO();
+            // A normal file's attributes, and only the type name asked for: the file need not be
+            // opened.
+            GetFileInfo(fileName, (int)FileAttributeFlags.FILE_ATTRIBUTE_NORMAL, ref psfi, Marshal.SizeOf(psfi), (int)GetFileInfoFlags.SHGFI_TYPENAME);
             return psfi.szTypeName;
         }
 
