@@ -115,9 +115,8 @@ namespace Gallevio.Base.Util
             }
 
             //开启多线程查找最后修改时间
-            foreach (FTPDetailMOD item in detailList)
+            foreach (FTPDetailMOD detail in detailList)
             {
-                FTPDetailMOD detail = item;
                 if (!detail.IsDirectory)
                 {
                     detail.ServerPath = serverPath;
@@ -136,9 +135,8 @@ namespace Gallevio.Base.Util
             while (!finished)
             {
                 finished = true;
-                foreach (FTPDetailMOD item in detailList)
+                foreach (FTPDetailMOD detail in detailList)
                 {
-                    FTPDetailMOD detail = item;
                     if (!detail.IsDirectory && detail.LastModified == null && detail.error == null)
                     {
                         finished = false;

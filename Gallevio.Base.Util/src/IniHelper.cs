@@ -68,7 +68,7 @@ namespace Gallevio.Base.Util
             }
 
             // The API returns zero on failure, which maps to false.
-            return WritePrivateProfileString(Section, Key, Value, FilePath) == 0 ? false : true;
+            return WritePrivateProfileString(Section, Key, Value, FilePath) != 0;
         }
 
         /// <summary>
@@ -80,7 +80,7 @@ namespace Gallevio.Base.Util
         public bool DeleteKey(string Section, string Key)
         {
             // A null value tells the API to remove the key. A null key removes the whole section.
-            return WritePrivateProfileString(Section, Key, null, FilePath) == 0 ? false : true;
+            return WritePrivateProfileString(Section, Key, null, FilePath) != 0;
         }
 
         /// <summary>
@@ -91,7 +91,7 @@ namespace Gallevio.Base.Util
         public bool DeleteSection(string Section)
         {
             // A null key and a null value remove the entire section.
-            return WritePrivateProfileString(Section, null, null, FilePath) == 0 ? false : true;
+            return WritePrivateProfileString(Section, null, null, FilePath) != 0;
         }
 
         /// <summary>
@@ -117,7 +117,7 @@ namespace Gallevio.Base.Util
 
             // The API returns the number of characters copied. An empty value, or a missing key
             // with an empty default, returns zero and so gives false.
-            return GetPrivateProfileString(Section, Key, DefaultValue, Buffer, Size, FilePath) == 0 ? false : true;
+            return GetPrivateProfileString(Section, Key, DefaultValue, Buffer, Size, FilePath) != 0;
         }
 
         /// <summary>

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Diagnostics;
-using System.Management;
-using System.Runtime.InteropServices;
 using System.Text;
 using Microsoft.Win32;
 using ICSharpCode.SharpZipLib.Zip;
@@ -28,7 +26,7 @@ namespace Gallevio.Base.Util.Compress
         {
             int compRate = (int)compType;
             // Only levels 0 to 5 are passed as WinRAR's -m switch.
-            if (compRate < 0 || compRate > 5)
+            if (compRate < (int)CompressType.Store || compRate > (int)CompressType.Optimal)
             {
                 throw new Exception("压缩类型错误！");
             }
@@ -202,7 +200,7 @@ namespace Gallevio.Base.Util.Compress
         /// <param name="s"></param>
         /// <param name="parentFolderName"></param>
         /// <returns></returns>
-        private static bool ZipFileDictory(string sourcePath, ZipOutputStream s, string parentFolderName)
+        private static bool ZipFileDirectory(string sourcePath, ZipOutputStream s, string parentFolderName)
         {
             bool res = true;
             string[] folders, filenames;
@@ -269,7 +267,7 @@ namespace Gallevio.Base.Util.Compress
             folders = Directory.GetDirectories(sourcePath);
             foreach (string folder in folders)
             {
-                if (!ZipFileDictory(folder, s, Path.Combine(parentFolderName, Path.GetFileName(sourcePath))))
+                if (!ZipFileDirectory(folder, s, Path.Combine(parentFolderName, Path.GetFileName(sourcePath))))
                 {
                     return false;
                 }
@@ -286,7 +284,7 @@ namespace Gallevio.Base.Util.Compress
         /// <param name="compType">压缩类型</param>
         /// <param name="zipStream">压缩所使用的流</param>
         /// <returns>true：OK，false：Failure</returns>
-        private static bool ZipFileDictory(string sourcePath, string password, CompressType compType, ZipOutputStream zipStream)
+        private static bool ZipFileDirectory(string sourcePath, string password, CompressType compType, ZipOutputStream zipStream)
         {
             if (!Directory.Exists(sourcePath))
             {
@@ -297,7 +295,7 @@ namespace Gallevio.Base.Util.Compress
             zipStream.SetLevel((int)compType);
             zipStream.Password = password;
 
-            bool res = ZipFileDictory(sourcePath, zipStream, "");
+            bool res = ZipFileDirectory(sourcePath, zipStream, "");
 
             // Finish writes the central directory; without it the archive cannot be read.
             zipStream.Finish();
@@ -386,14 +384,12 @@ namespace Gallevio.Base.Util.Compress
 
             try
             {
-                byte[] buffer = data;
-
                 zipStream.Password = password;
                 // Byte data has no name, so a random GUID names the entry.
                 entry = new ZipEntry(Guid.NewGuid().ToString());
                 zipStream.PutNextEntry(entry);
                 zipStream.SetLevel((int)compType);
-                zipStream.Write(buffer, 0, buffer.Length);
+                zipStream.Write(data, 0, data.Length);
             }
             catch (Exception ex)
             {
@@ -437,9 +433,7 @@ namespace Gallevio.Base.Util.Compress
                     // IsStreamOwner false keeps memStream open after zipStream closes, so the
                     // result can be read back.
                     zipStream.IsStreamOwner = false;
-                    bool result = false;
-
-                    result = ZipFile(source, password, compType, zipStream);
+                    bool result = ZipFile(source, password, compType, zipStream);
 
                     if (result)
                     {
@@ -487,7 +481,7 @@ namespace Gallevio.Base.Util.Compress
 
                     if (Directory.Exists(sourcePath))
                     {
-                        result = ZipFileDictory(sourcePath, password, compType, zipStream);
+                        result = ZipFileDirectory(sourcePath, password, compType, zipStream);
                     }
                     else if (File.Exists(sourcePath))
                     {
@@ -533,7 +527,7 @@ namespace Gallevio.Base.Util.Compress
                 {
                     if (Directory.Exists(sourcePath))
                     {
-                        return ZipFileDictory(sourcePath, password, compType, zipStream);
+                        return ZipFileDirectory(sourcePath, password, compType, zipStream);
                     }
                     else if (File.Exists(sourcePath))
                     {

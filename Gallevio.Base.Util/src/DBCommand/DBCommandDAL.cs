@@ -114,7 +114,7 @@ namespace Gallevio.Base.Util.DBCommand
             // the command models and their values is refused by the binder.
             do
             {
-                model = (bf.Deserialize(stream)) as DBCommandMOD;
+                model = bf.Deserialize(stream) as DBCommandMOD;
                 if (model!=null)
                 {
                     // Inserting at index 0 reverses file order, so the newest record comes first.

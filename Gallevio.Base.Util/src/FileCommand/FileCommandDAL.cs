@@ -38,7 +38,7 @@ namespace Gallevio.Base.Util.FileCommand
             // type other than the command models and their values is refused by the binder.
             do
             {
-                model = (bf.Deserialize(stream)) as FileCommandMOD;
+                model = bf.Deserialize(stream) as FileCommandMOD;
                 if (model != null)
                 {
                     model.UnZip();

@@ -332,7 +332,7 @@ namespace Gallevio.Base.Util.ScheduledTasks
             TaskDetailMOD detail;
             try
             {
-                mod = (obj as TaskMOD);
+                mod = obj as TaskMOD;
                 detail = new TaskDetailMOD();
                 try
                 {
