@@ -50,24 +50,24 @@ namespace Gallevio.Base.Util
                             int startIndex = -1;
                             int endIndex = -1;
 
-                            string temp = string.Empty;
+                            string sizeField = string.Empty;
                             //日期、时间、字节数或 <DIR> 三个参数
                             for (int i = 0; i < 3; i++)
                             {
                                 while (line[++endIndex] == ' ') ;
                                 startIndex = endIndex;
                                 while (line[++endIndex] != ' ') ;
-                                temp = line.Substring(startIndex, endIndex - startIndex).Trim();
+                                sizeField = line.Substring(startIndex, endIndex - startIndex).Trim();
                                 startIndex = endIndex;
                             }
-                            if (temp.ToLower() == "<dir>")
+                            if (sizeField.ToLower() == "<dir>")
                             {
                                 detail.IsDirectory = true;
                             }
                             else
                             {
                                 detail.IsDirectory = false;
-                                detail.Size = Convert.ToInt64(temp);
+                                detail.Size = Convert.ToInt64(sizeField);
                             }
                             detail.Name = line.Substring(startIndex).Trim();
                         }
@@ -76,7 +76,7 @@ namespace Gallevio.Base.Util
                             int startIndex = -1;
                             int endIndex = -1;
 
-                            string temp = string.Empty;
+                            string sizeField = string.Empty;
                             // Skips eight fields; the fifth (i == 4) is the size and the remainder
                             // is the name, so names may contain spaces.
                             for (int i = 0; i < 8; i++)
@@ -86,7 +86,7 @@ namespace Gallevio.Base.Util
                                 while (line[++endIndex] != ' ') ;
                                 if (i == 4)
                                 {
-                                    temp = line.Substring(startIndex, endIndex - startIndex).Trim();
+                                    sizeField = line.Substring(startIndex, endIndex - startIndex).Trim();
                                 }
                                 startIndex = endIndex;
                             }
@@ -104,7 +104,7 @@ namespace Gallevio.Base.Util
                             else
                             {
                                 detail.IsDirectory = false;
-                                detail.Size = Convert.ToInt64(temp);
+                                detail.Size = Convert.ToInt64(sizeField);
                             }
                         }
                         detailList.Add(detail);

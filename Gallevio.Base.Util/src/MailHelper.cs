@@ -29,8 +29,8 @@ namespace Gallevio.Base.Util
 
             // The domain is everything after the first '@', lowercased, and matched exactly.
             // Subdomains or unlisted domains fall to the default.
-            string type = mailAddr.Substring(mailAddr.IndexOf('@') + 1).ToLower();
-            switch (type)
+            string domain = mailAddr.Substring(mailAddr.IndexOf('@') + 1).ToLower();
+            switch (domain)
             {
                 case "126.com":
                 case "163.com":
@@ -71,8 +71,8 @@ namespace Gallevio.Base.Util
                 throw new ArgumentException("不是有效地邮箱地址");
             }
 
-            string type = mailAddr.Substring(mailAddr.IndexOf('@') + 1).ToLower();
-            switch (type)
+            string domain = mailAddr.Substring(mailAddr.IndexOf('@') + 1).ToLower();
+            switch (domain)
             {
                 case "126.com":
                     return @"http://mail.126.com";

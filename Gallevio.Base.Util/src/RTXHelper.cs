@@ -183,9 +183,9 @@ namespace Gallevio.Base.Util
         /// <returns></returns>
         public string[] GetUserNamesByStatus(string Status)
         {
-            string tempString = rootObj.QueryUsersByState(Status);
+            string userNames = rootObj.QueryUsersByState(Status);
             // Empty entries are dropped, so an empty reply gives an empty array.
-            return tempString.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+            return userNames.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
         }
         #endregion
 
@@ -257,16 +257,16 @@ namespace Gallevio.Base.Util
                 return String.Empty;
             }
             Receivers = Receivers.ToLower();
-            string[] tempString = Receivers.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] names = Receivers.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
             List<string> receiverNames = new List<string>();
-            for (int i = 0; i < tempString.Length; i++)
+            for (int i = 0; i < names.Length; i++)
             {
-                if (!receiverNames.Contains(tempString[i]))
+                if (!receiverNames.Contains(names[i]))
                 {
                     // One server round-trip per distinct name.
-                    if (IsUserExist(tempString[i]))
+                    if (IsUserExist(names[i]))
                     {
-                        receiverNames.Add(tempString[i]);
+                        receiverNames.Add(names[i]);
                     }
                 }
             }
@@ -388,11 +388,11 @@ namespace Gallevio.Base.Util
 
             if (Birthday!=0)
             {
-                string tempString=Birthday.ToString();
+                string birthdayText=Birthday.ToString();
                 // Assumes Birthday is an 8-digit yyyyMMdd number; for example 19850312 becomes
                 // "1985-03-12". Fewer digits make Substring throw.
-                tempString = tempString.Substring(0, 4) + "-" + tempString.Substring(4, 2) + "-" + tempString.Substring(6);
-                tempUserMOD.Birthday = Convert.ToDateTime(tempString); 
+                birthdayText = birthdayText.Substring(0, 4) + "-" + birthdayText.Substring(4, 2) + "-" + birthdayText.Substring(6);
+                tempUserMOD.Birthday = Convert.ToDateTime(birthdayText); 
             }
             // Codes outside 0-5 leave BloodType unchanged.
             switch (BloodType)
