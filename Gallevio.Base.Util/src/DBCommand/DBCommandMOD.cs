@@ -19,11 +19,17 @@ namespace Gallevio.Base.Util.DBCommand
             get { return sql; }
             set { sql = value; }
         }
+        /// <summary>
+        /// 参数的名称
+        /// </summary>
         public string[] ParameterName
         {
             get { return parameterName; }
             protected set { parameterName = value; }
         }
+        /// <summary>
+        /// 参数的值集合
+        /// </summary>
         public object[] ParameterValue
         {
             get { return parameterValue; }
@@ -33,6 +39,7 @@ namespace Gallevio.Base.Util.DBCommand
         /// <summary>
         /// Both arrays get the same length, count, and start out filled with nulls.
         /// </summary>
+        /// <param name="count">有几个参数</param>
         public DBCommandMOD(int count)
         {
             ParameterName = new string[count];

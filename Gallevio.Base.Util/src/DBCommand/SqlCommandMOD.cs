@@ -45,7 +45,7 @@ namespace Gallevio.Base.Util.DBCommand
             for (int index = 0; index < para.Length; index++)
             {
                 para[index] = new SqlParameter(ParameterName[index], ParameterType[index]);
-                // Values are stored as strings and converted by SqlClient to the declared
+                // Values are passed as they are stored; SqlClient converts them to the declared
                 // SqlDbType.
                 para[index].Value = ParameterValue[index];
             }
